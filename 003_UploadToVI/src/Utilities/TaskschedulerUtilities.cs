@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using FBA;
 using CommonFuncLib;
 using System.Runtime.InteropServices;
 

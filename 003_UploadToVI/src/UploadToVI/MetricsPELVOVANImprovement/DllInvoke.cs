@@ -8,7 +8,7 @@ namespace UploadToVI.MetricsPELVOVANImprovement
     /// </summary>
     public class DllInvoke
     {
-        private readonly IntPtr _HModule = IntPtr.Zero;
+        private IntPtr _HModule = IntPtr.Zero;
         public DllInvoke(string dllPath)
         {
             Release();
@@ -39,6 +39,7 @@ namespace UploadToVI.MetricsPELVOVANImprovement
             if (IntPtr.Zero != _HModule)
             {
                 NativeMethods.FreeLibrary(_HModule);
+                _HModule = IntPtr.Zero;
             }
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UploadToVI.Metrics;
+using PELVOVANImprovementWrapper = UploadToVI.MetricsPhilatelist.PhilatelistWrapper;
 
 namespace UploadToVI.MetricsPELVOVANImprovement
 {

@@ -7,6 +7,7 @@ using System.IO;
 using System.Management;
 using CommonFuncLib;
 using Microsoft.Win32;
+using UploadToVI.MetricsPELVOVANImprovement;
 
 namespace UploadToVI.MetricsPhilatelist
 {

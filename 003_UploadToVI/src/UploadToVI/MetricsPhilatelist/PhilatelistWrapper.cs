@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Threading;
 using Microsoft.Win32;
+using UploadToVI.MetricsPELVOVANImprovement;
 
 namespace UploadToVI.MetricsPhilatelist
 {
