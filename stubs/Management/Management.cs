@@ -56,16 +56,9 @@ namespace System.Management
             int from = Array.FindIndex(words, w => w.Equals("FROM", StringComparison.OrdinalIgnoreCase));
             if (from < 0 || from + 1 >= words.Length)
             {
-                throw new ManagementException("Invalid query");
+                throw new ArgumentException("Invalid query");
             }
             return new ManagementObjectCollection(words[from + 1]);
-        }
-    }
-
-    public class ManagementException : Exception
-    {
-        public ManagementException(string message) : base(message)
-        {
         }
     }
 
@@ -89,7 +82,7 @@ namespace System.Management
             }
             else
             {
-                throw new ManagementException("Invalid class");
+                throw new ArgumentException("Invalid class");
             }
             objects.Add(new ManagementObject(properties));
         }
@@ -156,7 +149,7 @@ namespace System.Management
             {
                 if (!properties.ContainsKey(propertyName))
                 {
-                    throw new ManagementException("Not found");
+                    throw new ArgumentException("Not found");
                 }
                 return new PropertyData(properties[propertyName]);
             }
