@@ -51,8 +51,7 @@ namespace CommonFuncLib
         public RegionEnum GetRegionEnumValue()
         {
             RegionEnum region;
-            return Enum.TryParse(RegionInfo.CurrentRegion.TwoLetterISORegionName, out region) && region != RegionEnum.Unknown
-                ? region : RegionEnum.Unknown;
+            return Enum.TryParse(RegionInfo.CurrentRegion.TwoLetterISORegionName, out region) ? region : RegionEnum.Unknown;
         }
 
         public string GetCurrentCultureName()

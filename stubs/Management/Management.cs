@@ -63,7 +63,7 @@ namespace System.Management
     }
 
     /// <summary>
-    /// The one instance of a class this machine can describe, or none.
+    /// The one instance of a class this machine can describe; another class throws.
     /// </summary>
     public class ManagementObjectCollection : IEnumerable
     {
