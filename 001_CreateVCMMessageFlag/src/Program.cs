@@ -76,9 +76,9 @@ namespace CreateVCMMessageFlag
         public static void SetBattFlagForVCM(string battStatus)
         {
             List<string> list = GetAllUsersOfSystem();
-            try
+            foreach (string user in list)
             {
-                foreach (string user in list)
+                try
                 {
                     // This is an exact, case-sensitive match, so only the account named
                     // "Administrator" is skipped.
@@ -100,9 +100,9 @@ namespace CreateVCMMessageFlag
                         }
                     }
                 }
-            }
-            catch (Exception)
-            {
+                catch (Exception)
+                {
+                }
             }
         }
 
@@ -116,16 +116,22 @@ namespace CreateVCMMessageFlag
 
                 foreach (string user in list)
                 {
-                    if (!user.Equals("Administrator"))
+                    try
                     {
-                        string newpath = FLAGPATHVCM.Replace("CurrentUserName", user);
-                        if (!Directory.Exists(newpath)) Directory.CreateDirectory(newpath);
-                        // An existing Version.txt is never replaced, and nothing is copied when
-                        // the source file is absent.
-                        if (!File.Exists(newpath + "\\Version.txt") && File.Exists(path))
+                        if (!user.Equals("Administrator"))
                         {
-                            File.Copy(path, newpath + "\\Version.txt");
+                            string newpath = FLAGPATHVCM.Replace("CurrentUserName", user);
+                            if (!Directory.Exists(newpath)) Directory.CreateDirectory(newpath);
+                            // An existing Version.txt is never replaced, and nothing is copied when
+                            // the source file is absent.
+                            if (!File.Exists(newpath + "\\Version.txt") && File.Exists(path))
+                            {
+                                File.Copy(path, newpath + "\\Version.txt");
+                            }
                         }
+                    }
+                    catch (Exception)
+                    {
                     }
                 }
             }
