@@ -57,17 +57,17 @@ namespace Tests
 
             string[] lines = Sandbox.Lines(journal);
             string[] names = lines.Select(l => l.Split(' ')[0]).ToArray();
-            string[] run = new[] { "Initialize" }.Concat(Enumerable.Repeat("SubmitEventMAIAsync", 10)).Concat(new[] { "TriggerUpload", "Finalize" }).ToArray();
+            string[] run = new[] { "Initialize" }.Concat(Enumerable.Repeat("SubmitEventMAIAsync", 9)).Concat(new[] { "TriggerUpload", "Finalize" }).ToArray();
             Assert.Equal(run.Concat(run), names);
-            string[] functions = lines.Skip(1).Take(10).Select(l => Regex.Match(l, @"keys=\[Information\|(\w+)").Groups[1].Value).ToArray();
-            Assert.Equal(new[] { "Version", "UTCOffset", "Timezone", "Region", "GUID", "Model", "Region", "Lang", "OS", "OSVersion" }, functions);
+            string[] functions = lines.Skip(1).Take(9).Select(l => Regex.Match(l, @"keys=\[Information\|(\w+)").Groups[1].Value).ToArray();
+            Assert.Equal(new[] { "Version", "UTCOffset", "Timezone", "Region", "GUID", "Model", "Lang", "OS", "OSVersion" }, functions);
             Assert.Contains("keys=[Information|Version|2.1]", lines[1]);
             string os = File.ReadAllLines("/etc/os-release").First(l => l.StartsWith("PRETTY_NAME=")).Substring(12).Trim('"');
-            Assert.Contains("keys=[Information|OS|" + os + "]", lines[9]);
-            Assert.Equal("Finalize app=(null) timeout=2000", lines[12]);
+            Assert.Contains("keys=[Information|OS|" + os + "]", lines[8]);
+            Assert.Equal("Finalize app=(null) timeout=2000", lines[11]);
             string guid = Regex.Match(lines[5], @"GUID\|([^\]]+)").Groups[1].Value;
             Assert.Equal(Guid.Parse(guid).ToString().ToUpperInvariant(), guid);
-            Assert.Equal(lines[5], lines[13 + 5]);
+            Assert.Equal(lines[5], lines[12 + 5]);
         }
 
         [Fact]

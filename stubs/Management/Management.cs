@@ -1,7 +1,8 @@
 // Stand-in for the framework's System.Management (WMI), which Mono does not implement: only the
 // members this project calls, answering from this machine. Win32_ComputerSystem's Model comes from
 // /sys/class/dmi/id/product_name, else /proc/device-tree/model (null where the machine tells none);
-// Win32_OperatingSystem's Caption comes from PRETTY_NAME in /etc/os-release.
+// Win32_OperatingSystem's Caption comes from PRETTY_NAME in /etc/os-release. It holds no WMI
+// handles, so Dispose has nothing to release.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +24,7 @@ namespace System.Management
         public string QueryString { get; }
     }
 
-    public class ManagementClass
+    public class ManagementClass : IDisposable
     {
         private readonly string className;
 
@@ -36,9 +37,13 @@ namespace System.Management
         {
             return new ManagementObjectCollection(className);
         }
+
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private readonly ObjectQuery query;
 
@@ -60,12 +65,16 @@ namespace System.Management
             }
             return new ManagementObjectCollection(words[from + 1]);
         }
+
+        public void Dispose()
+        {
+        }
     }
 
     /// <summary>
     /// The one instance of a class this machine can describe; another class throws.
     /// </summary>
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private readonly List<ManagementObject> objects = new List<ManagementObject>();
 
@@ -92,6 +101,10 @@ namespace System.Management
             return objects.GetEnumerator();
         }
 
+        public void Dispose()
+        {
+        }
+
         private static string ReadFirst(params string[] files)
         {
             foreach (string file in files.Where(File.Exists))
@@ -116,7 +129,7 @@ namespace System.Management
         }
     }
 
-    public class ManagementObject
+    public class ManagementObject : IDisposable
     {
         internal ManagementObject(IDictionary<string, object> properties)
         {
@@ -129,6 +142,10 @@ namespace System.Management
         }
 
         public PropertyDataCollection Properties { get; }
+
+        public void Dispose()
+        {
+        }
     }
 
     public class PropertyDataCollection

@@ -300,7 +300,7 @@ namespace UploadToVI.MetricsPhilatelist
                 {
                     Area = "Information",
                     Function = "UTCOffset",
-                    Action = tz.GetUtcOffset(DateTime.Now).TotalHours.ToString()
+                    Action = tz.GetUtcOffset(DateTime.Now).TotalHours.ToString(MetricsUtility.USCulture)
                 };
                 metricsLog.LogItem(metricEntry);
 
@@ -334,14 +334,6 @@ namespace UploadToVI.MetricsPhilatelist
                     Area = "Information",
                     Function = "Model",
                     Action = modelName
-                };
-                metricsLog.LogItem(metricEntry);
-
-                metricEntry = new BaseMetricEntry()
-                {
-                    Area = "Information",
-                    Function = "Region",
-                    Action = localizationSupport.GetRegionEnumValue().ToString()
                 };
                 metricsLog.LogItem(metricEntry);
 
@@ -390,19 +382,24 @@ namespace UploadToVI.MetricsPhilatelist
                 if (String.Empty == _modelName)
                 {
                     // get the model name here
-                    ManagementClass mcs = new ManagementClass(WIN32_COMPUTER_SYSTEM);
-                    ManagementObjectCollection moc = mcs.GetInstances();
-                    try
+                    using (ManagementClass mcs = new ManagementClass(WIN32_COMPUTER_SYSTEM))
+                    using (ManagementObjectCollection moc = mcs.GetInstances())
                     {
-                        foreach (ManagementObject mo in moc)
+                        try
                         {
-                            // A null Model property throws here and makes the method return false.
-                            _modelName = (mo[MODEL_NAME].ToString().Trim());
+                            foreach (ManagementObject mo in moc)
+                            {
+                                using (mo)
+                                {
+                                    // A null Model property throws here and makes the method return false.
+                                    _modelName = (mo[MODEL_NAME].ToString().Trim());
+                                }
+                            }
                         }
-                    }
-                    catch (System.Exception)
-                    {
-                        fSucc = false;
+                        catch (System.Exception)
+                        {
+                            fSucc = false;
+                        }
                     }
                 }
                 strModelName = _modelName;
@@ -421,10 +418,13 @@ namespace UploadToVI.MetricsPhilatelist
             {
                 if (OpenTable(WQL_QUERY_OPERATINGSYSTEM))
                 {
-                    foreach (ManagementObject mo in _moc)
+                    using (_moc)
                     {
-                        if (mo.Properties[SIWMI_OS].Value != null)
-                            strOS = mo.Properties[SIWMI_OS].Value.ToString();
+                        foreach (ManagementObject mo in _moc)
+                        {
+                            if (mo.Properties[SIWMI_OS].Value != null)
+                                strOS = mo.Properties[SIWMI_OS].Value.ToString();
+                        }
                     }
                 }
             }
@@ -434,8 +434,8 @@ namespace UploadToVI.MetricsPhilatelist
         }
 
         /// <summary>
-        /// The result goes into the static _moc, so the caller must enumerate it straight after
-        /// this returns.
+        /// The result goes into the static _moc, so the caller must enumerate and dispose it
+        /// straight after this returns.
         /// </summary>
         private bool OpenTable(string strQuery)
         {
@@ -445,8 +445,10 @@ namespace UploadToVI.MetricsPhilatelist
             {
                 ManagementScope ms = new ManagementScope();
                 ObjectQuery oq = new ObjectQuery(strQuery);
-                ManagementObjectSearcher mos = new ManagementObjectSearcher(ms, oq);
-                _moc = mos.Get();
+                using (ManagementObjectSearcher mos = new ManagementObjectSearcher(ms, oq))
+                {
+                    _moc = mos.Get();
+                }
 
                 if (_moc != null)
                     fSucc = true;
@@ -511,12 +513,14 @@ namespace UploadToVI.MetricsPhilatelist
 
             if (!String.IsNullOrEmpty(strItem))
             {
-                RegistryKey regkeyPelvovanCare = Registry.LocalMachine.OpenSubKey(REGISTRY_SUB_KEY_VAIOCARE, false);
-                if (regkeyPelvovanCare != null)
+                using (RegistryKey regkeyPelvovanCare = Registry.LocalMachine.OpenSubKey(REGISTRY_SUB_KEY_VAIOCARE, false))
                 {
-                    // A value that is not a string, such as a DWORD, yields null, so the caller
-                    // moves on to the assembly version.
-                    strRetValue = regkeyPelvovanCare.GetValue(strItem) as string;
+                    if (regkeyPelvovanCare != null)
+                    {
+                        // A value that is not a string, such as a DWORD, yields null, so the caller
+                        // moves on to the assembly version.
+                        strRetValue = regkeyPelvovanCare.GetValue(strItem) as string;
+                    }
                 }
             }
 
