@@ -17,7 +17,7 @@ namespace CreateVCMMessageFlag
         [DllImport(@"Shell32.dll")]
         private static extern int SHGetKnownFolderPath([MarshalAs(UnmanagedType.LPStruct)] Guid rfid, uint dwFlags, IntPtr hToken, out IntPtr pszPath);
 
-        [StructLayout(LayoutKind.Sequential, CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         public struct USER_INFO_0
         {
             public string UserName;
@@ -46,7 +46,7 @@ namespace CreateVCMMessageFlag
         private static List<string> GetAllUsersOfSystem()
         {
             List<string> allUsers = new List<string>();
-            int entriesread; int totalentries; ;
+            int entriesread; int totalentries;
             IntPtr ptr;
             // Level 0 returns only names, filter 2 limits the list to normal accounts, and a max
             // length of -1 asks for every entry in one buffer, so no resume loop is needed.
@@ -91,8 +91,7 @@ namespace CreateVCMMessageFlag
                         if (!Directory.Exists(path)) Directory.CreateDirectory(path);
                         // The file is overwritten on every call, so it always holds a single
                         // status line.
-                        StreamWriter streamWriter = new StreamWriter(path + "\\Battery.txt");
-                        using (streamWriter)
+                        using (StreamWriter streamWriter = new StreamWriter(path + "\\Battery.txt"))
                         {
                             streamWriter.WriteLine(battStatus);
                             streamWriter.Flush();
