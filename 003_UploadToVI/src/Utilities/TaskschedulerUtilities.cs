@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using CommonFuncLib;
 using System.Runtime.InteropServices;
 
 namespace Utilities
@@ -10,7 +9,7 @@ namespace Utilities
         /// <summary>
         /// /F skips the confirmation prompt. Standard input is redirected and nothing answers it.
         /// </summary>
-        const string PATH_DELETE_TASK_SCHEDULER =
+        const string ARGUMENTS_DELETE_TASK_SCHEDULER =
             "/Delete /TN \"Sony Corporation\\PELVOVAN Care\\UploadToVI\" /F";
 
         [DllImport("Shell32.dll")]
@@ -23,8 +22,7 @@ namespace Utilities
         {
             try
             {
-                string arguments = PATH_DELETE_TASK_SCHEDULER;
-                ExecuteWinSchtasksExe(arguments);
+                ExecuteWinSchtasksExe(ARGUMENTS_DELETE_TASK_SCHEDULER);
             }
             catch (System.Exception)
             {
