@@ -208,7 +208,7 @@ namespace UploadToVI.MetricsPELVOVANImprovement
 
         private bool OpenTable(string strQuery)
         {
-            bool sucess = false;
+            bool success = false;
 
             try
             {
@@ -219,15 +219,15 @@ namespace UploadToVI.MetricsPELVOVANImprovement
                 _moc = mos.Get();
                 if (null != _moc)
                 {
-                    sucess = true;
+                    success = true;
                 }
             }
             catch
             {
-                sucess = false;
+                success = false;
             }
 
-            return sucess;
+            return success;
         }
 
         private static bool Initialize()

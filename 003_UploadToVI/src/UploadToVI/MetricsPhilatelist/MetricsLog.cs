@@ -54,9 +54,7 @@ namespace UploadToVI.MetricsPhilatelist
             // method has no catch, so exceptions from the submit calls reach the caller.
             if (InitializeLogging())
             {
-                List<String> KeyList;
-
-                KeyList = GetKeyList(metricEntry);
+                List<String> KeyList = GetKeyList(metricEntry);
 
                 switch (metricEntry.AggregationType)
                 {
@@ -102,9 +100,7 @@ namespace UploadToVI.MetricsPhilatelist
                 if (!InitializeLogging())
                     return;
 
-                List<String> KeyList;
-
-                KeyList = GetKeyList(metricEntry);
+                List<String> KeyList = GetKeyList(metricEntry);
 
 
                 switch (metricEntry.AggregationType)
@@ -116,7 +112,7 @@ namespace UploadToVI.MetricsPhilatelist
                             PhilatelistWrapper.SubmitEventMAIAsync(metricEntry.ApplicationID,
                                                                     KeyList.Count,
                                                                     KeyList.ToArray(),
-                                                                    0);
+                                                                    ResolutionSeconds);
 
                             break;
                         }
@@ -275,7 +271,7 @@ namespace UploadToVI.MetricsPhilatelist
                 GetOSCaption(ref os);
                 GetModelName(ref modelName);
 
-                OperatingSystem osInfo = System.Environment.OSVersion;
+                OperatingSystem osInfo = Environment.OSVersion;
 
                 string osVersion = String.Format("{0}.{1}.{2}",
                     osInfo.Version.Major.ToString(MetricsUtility.USCulture),
@@ -473,7 +469,7 @@ namespace UploadToVI.MetricsPhilatelist
             {
                 try
                 {
-                    using (StreamReader sr = new System.IO.StreamReader(VersionFilePath))
+                    using (StreamReader sr = new StreamReader(VersionFilePath))
                     {
                         sVersion = sr.ReadLine();
                     }

@@ -28,7 +28,7 @@ namespace UploadToVI.MetricsPhilatelist
             {
                 // OpenSubKey returns null when the key is absent, and that case leaves the result
                 // false.
-                using (RegistryKey root = Registry.LocalMachine.OpenSubKey(DataCollettControl))
+                using (RegistryKey root = Registry.LocalMachine.OpenSubKey(DataCollectControl))
                 {
                     if (root != null)
                     {
@@ -1686,8 +1686,8 @@ namespace UploadToVI.MetricsPhilatelist
                     _submitSettingMAIDelegate = (SubmitSettingMAIDelegate)_dllInvoke.Invoke("SubmitSettingMAI", typeof(SubmitSettingMAIDelegate));
                     _submitSettingMAIAsyncDelegate = (SubmitSettingMAIAsyncDelegate)_dllInvoke.Invoke("SubmitSettingMAIAsync", typeof(SubmitSettingMAIAsyncDelegate));
                     _submitSettingDiscreteDelegate = (SubmitSettingDiscreteDelegate)_dllInvoke.Invoke("SubmitSettingDiscrete", typeof(SubmitSettingDiscreteDelegate));
-                    _submitSettingDiscreteAsync = (SubmitSettingDiscreteAsyncDelegate)_dllInvoke.Invoke("SubmitSettingDiscreteAsync", typeof(SubmitSettingDiscreteAsyncDelegate));
-                    _submitSettingDiscreteMAI = (SubmitSettingDiscreteMAIDelegate)_dllInvoke.Invoke("SubmitSettingDiscreteMAI", typeof(SubmitSettingDiscreteMAIDelegate));
+                    _submitSettingDiscreteAsyncDelegate = (SubmitSettingDiscreteAsyncDelegate)_dllInvoke.Invoke("SubmitSettingDiscreteAsync", typeof(SubmitSettingDiscreteAsyncDelegate));
+                    _submitSettingDiscreteMAIDelegate = (SubmitSettingDiscreteMAIDelegate)_dllInvoke.Invoke("SubmitSettingDiscreteMAI", typeof(SubmitSettingDiscreteMAIDelegate));
                     _submitSettingDiscreteMAIAsyncDelegate = (SubmitSettingDiscreteMAIAsyncDelegate)_dllInvoke.Invoke("SubmitSettingDiscreteMAIAsync", typeof(SubmitSettingDiscreteMAIAsyncDelegate));
                     _waitForTerminationDelegate = (WaitForTerminationDelegate)_dllInvoke.Invoke("WaitForTermination", typeof(WaitForTerminationDelegate));
                     _initializeDelegate = (InitializeDelegate)_dllInvoke.Invoke("Initialize", typeof(InitializeDelegate));
@@ -1709,7 +1709,7 @@ namespace UploadToVI.MetricsPhilatelist
                         _submitSettingDelegate,
                         _submitSettingAsyncDelegate,
                         _submitSettingDiscreteDelegate,
-                        _submitSettingDiscreteAsync,
+                        _submitSettingDiscreteAsyncDelegate,
                         _waitForTerminationDelegate
                     };
 
@@ -1767,13 +1767,13 @@ namespace UploadToVI.MetricsPhilatelist
         /// Finalizes the Philatelist library once the last user releases it.
         /// </summary>
         /// <param name="appId">The application Id.</param>
-        /// <param name="timoutInMs">The timeout in milliseconds.</param>
+        /// <param name="timeoutInMs">The timeout in milliseconds.</param>
         /// <returns>
         /// -2147221504 if uninitialized,
         /// 1 if other users still hold the library, otherwise
         /// 0 for success, or various other error codes.
         /// </returns>
-        public static int Finalize(string appId, uint timoutInMs)
+        public static int Finalize(string appId, uint timeoutInMs)
         {
             // NotInitialized is the result when Initialize never succeeded or Finalize has already
             // run for the last reference.
@@ -1807,11 +1807,11 @@ namespace UploadToVI.MetricsPhilatelist
                             // WaitForTermination is the fallback and only receives the timeout.
                             if (null != _finalizeDelegate)
                             {
-                                returnStatus = _finalizeDelegate(applicationId, timoutInMs);
+                                returnStatus = _finalizeDelegate(applicationId, timeoutInMs);
                             }
                             else if (null != _waitForTerminationDelegate)
                             {
-                                returnStatus = _waitForTerminationDelegate(timoutInMs);
+                                returnStatus = _waitForTerminationDelegate(timeoutInMs);
                             }
 
                             // After this point, every submit, flush, trigger and upload wrapper
@@ -1828,8 +1828,8 @@ namespace UploadToVI.MetricsPhilatelist
                             _submitSettingMAIDelegate = null;
                             _submitSettingMAIAsyncDelegate = null;
                             _submitSettingDiscreteDelegate = null;
-                            _submitSettingDiscreteAsync = null;
-                            _submitSettingDiscreteMAI = null;
+                            _submitSettingDiscreteAsyncDelegate = null;
+                            _submitSettingDiscreteMAIDelegate = null;
                             _submitSettingDiscreteMAIAsyncDelegate = null;
                             _waitForTerminationDelegate = null;
                             _initializeDelegate = null;
@@ -2546,12 +2546,12 @@ namespace UploadToVI.MetricsPhilatelist
                 {
                     // This is a mandatory export, so a null here means the library is not
                     // initialized.
-                    if (null != _submitSettingDiscreteAsync)
+                    if (null != _submitSettingDiscreteAsyncDelegate)
                     {
                         applicationId = StringToIntPtr(applicationID);
                         keys = StringsToIntPtrs(keyList);
                         value = StringToIntPtr(settingsValue);
-                        returnStatus = _submitSettingDiscreteAsync(applicationId, keyNum, keys, value, settingOn);
+                        returnStatus = _submitSettingDiscreteAsyncDelegate(applicationId, keyNum, keys, value, settingOn);
                     }
                 }
                 finally
@@ -2601,12 +2601,12 @@ namespace UploadToVI.MetricsPhilatelist
                 {
                     // This is an optional export. When it is missing, the result is NotInitialized
                     // even after a successful Initialize.
-                    if (null != _submitSettingDiscreteMAI)
+                    if (null != _submitSettingDiscreteMAIDelegate)
                     {
                         applicationId = StringToIntPtr(applicationID);
                         keys = StringsToIntPtrs(keyList);
                         value = StringToIntPtr(settingsValue);
-                        returnStatus = _submitSettingDiscreteMAI(applicationId, keyNum, keys, value, settingOn, resolutionInSeconds);
+                        returnStatus = _submitSettingDiscreteMAIDelegate(applicationId, keyNum, keys, value, settingOn, resolutionInSeconds);
                     }
                 }
                 finally
@@ -2996,9 +2996,9 @@ namespace UploadToVI.MetricsPhilatelist
 
         private static SubmitSettingDiscreteDelegate _submitSettingDiscreteDelegate;
 
-        private static SubmitSettingDiscreteAsyncDelegate _submitSettingDiscreteAsync;
+        private static SubmitSettingDiscreteAsyncDelegate _submitSettingDiscreteAsyncDelegate;
 
-        private static SubmitSettingDiscreteMAIDelegate _submitSettingDiscreteMAI;
+        private static SubmitSettingDiscreteMAIDelegate _submitSettingDiscreteMAIDelegate;
 
         private static SubmitSettingDiscreteMAIAsyncDelegate _submitSettingDiscreteMAIAsyncDelegate;
 
@@ -3022,7 +3022,7 @@ namespace UploadToVI.MetricsPhilatelist
         private static int _refCount;
 
         // ReSharper disable InconsistentNaming
-        private const string DataCollettControl = @"SOFTWARE\Sony Corporation\PELVOVAN Improvement";
+        private const string DataCollectControl = @"SOFTWARE\Sony Corporation\PELVOVAN Improvement";
         /// <summary>
         /// The value is compared through ToString to "1". A missing value makes ToString throw, and
         /// the catch in IsEnabled maps that to false.
@@ -3038,8 +3038,7 @@ namespace UploadToVI.MetricsPhilatelist
         {
             // The string is copied to a UTF-16 buffer allocated with AllocHGlobal, and the caller
             // must free it with FreeIntPtr. A null string returns IntPtr.Zero.
-            var p = Marshal.StringToHGlobalUni(sourceString);
-            return p;
+            return Marshal.StringToHGlobalUni(sourceString);
         }
 
         /// <summary>
